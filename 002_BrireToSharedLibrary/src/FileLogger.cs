@@ -73,6 +73,7 @@ namespace BrireTo.SharedLibrary
 
         public override void WriteWarning(string format, params object[] arg)
         {
+            WriteError(format, arg);
         }
     }
 }
