@@ -38,7 +38,7 @@ namespace BrireTo.Tests
                 }
 
                 Assert.Equal("echo: a b", answer);
-                Assert.True(string.IsNullOrEmpty(factory.CreateChannel().ExecuteCommand("nope")));
+                Assert.Equal("", factory.CreateChannel().ExecuteCommand("nope"));
                 string log = File.ReadAllText(Path.Combine(installDir, "Logs", DateTime.Now.ToString("yyyy_MM_dd") + ".log"));
                 Assert.Contains("не содержит команду \"nope\"", log);
             }

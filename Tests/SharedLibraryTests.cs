@@ -122,7 +122,7 @@ namespace BrireTo.Tests
             Sys sys = CreateSys("<Command name=\"one\" moduleClassName=\"BrireTo.Tests.CounterModule\" assemblyName=\"Missing.dll\" />");
 
             Assert.Contains("Не найден файл", Logs.ReadErrors());
-            Assert.Null(sys.ExecuteCommand("one"));
+            Assert.Equal("", sys.ExecuteCommand("one"));
             Assert.Contains("не содержит команду \"one\"", Logs.ReadErrors());
         }
 
@@ -156,9 +156,9 @@ namespace BrireTo.Tests
         }
 
         [Fact]
-        public void SysThatCannotBeBuilt_GivesEmptyResultAndLogs()
+        public void SysThatCannotBeBuilt_ThrowsAndLogs()
         {
-            Assert.Equal("", Execute("BrireTo.Tests.NoDefaultConstructorModule"));
+            Assert.Throws<Exception>(() => Execute("BrireTo.Tests.NoDefaultConstructorModule"));
             Assert.Contains("конструктора без параметров", Logs.ReadErrors());
         }
 

@@ -24,6 +24,7 @@ namespace BrireTo.WcfFacade {
             catch (Exception ex)
             {
                 BrireTo.SharedLibrary.Logs.WriteError(ex);
+                throw;
             }
         }
 

@@ -150,8 +150,8 @@ namespace BrireTo.SharedLibrary
         }
 
         /// <summary>
-        /// Returns null for an unknown command; the handler receives the command name too, so one
-        /// module can serve several commands.
+        /// Returns an empty string for an unknown command; the handler receives the command name
+        /// too, so one module can serve several commands.
         /// </summary>
         public string ExecuteCommand(string commandName, params string[] parameters)
         {
@@ -162,7 +162,7 @@ namespace BrireTo.SharedLibrary
             else
             {
                 Logs.WriteError("Принята недопустимая команда. Конфигурационный файл не содержит команду \"{0}\".", commandName);
-                return null;
+                return string.Empty;
             }
         }
     }

@@ -48,7 +48,7 @@ namespace BrireTo.SharedLibrary
         /// <summary>
         /// Each entry is wrapped in CDATA, e.g. "a", "b" gives
         /// &lt;Error&gt;&lt;![CDATA[a]]&gt;&lt;/Error&gt;&lt;Error&gt;&lt;![CDATA[b]]&gt;&lt;/Error&gt;;
-        /// text containing "]]&gt;" would close the section early.
+        /// "]]&gt;" in the text is split across two sections so that it does not close them early.
         /// </summary>
         public virtual string ReadErrors()
         {
@@ -58,7 +58,7 @@ namespace BrireTo.SharedLibrary
             {
                 foreach (string err in errors)
                 {
-                    result += "<Error><![CDATA[" + err + "]]></Error>";
+                    result += "<Error><![CDATA[" + err.Replace("]]>", "]]]]><![CDATA[>") + "]]></Error>";
                 }
 
                 // Clearing after reading means each entry is returned exactly once.
@@ -76,7 +76,7 @@ namespace BrireTo.SharedLibrary
             {
                 foreach (string err in warnings)
                 {
-                    result += "<Warning><![CDATA[" + err + "]]></Warning>";
+                    result += "<Warning><![CDATA[" + err.Replace("]]>", "]]]]><![CDATA[>") + "]]></Warning>";
                 }
 
                 warnings.Clear();
