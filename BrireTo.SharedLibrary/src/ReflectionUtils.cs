@@ -23,13 +23,13 @@ namespace BrireTo.SharedLibrary
         /// <summary>
         /// The array holds the constructor arguments themselves; its length picks the constructor.
         /// </summary>
-        public static AbstractTypeObject CreateObj<AbstractTypeObject>(Assembly asm, string classname, object[] paramsCount) where AbstractTypeObject : class
+        public static AbstractTypeObject CreateObj<AbstractTypeObject>(Assembly asm, string classname, object[] ctorParams) where AbstractTypeObject : class
         {
             if (asm == null)            
                 return null;
             
             Type type = asm.GetType(classname);
-            AbstractTypeObject obj = CreateObject<AbstractTypeObject>(type, paramsCount);
+            AbstractTypeObject obj = CreateObject<AbstractTypeObject>(type, ctorParams);
             return obj;
         }
 
@@ -61,7 +61,7 @@ namespace BrireTo.SharedLibrary
             throw new Exception(string.Format("ReflectionUtils.TypeObject CreateObject<TypeObject> ( Type type ): класс '{0}' генерируемого объекта не содержитконструктора без параметров.\n", type.Name));
         }
 
-        public static TypeObject CreateObject<TypeObject>(Type type, object[] _paramsCount)
+        public static TypeObject CreateObject<TypeObject>(Type type, object[] ctorParams)
                  where TypeObject : class
         {
             if (type == null)
@@ -73,9 +73,9 @@ namespace BrireTo.SharedLibrary
                 ParameterInfo[] paramsInfo = ctors[i].GetParameters();
                 // The first public constructor with a matching count is invoked without checking
                 // parameter types; a type mismatch surfaces as an exception from Invoke.
-                if (paramsInfo.Length == _paramsCount.Length)
+                if (paramsInfo.Length == ctorParams.Length)
                 {
-                    object newObj = ctors[i].Invoke(_paramsCount);
+                    object newObj = ctors[i].Invoke(ctorParams);
                     return (TypeObject)newObj;
                 }
             }

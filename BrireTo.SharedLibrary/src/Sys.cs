@@ -46,7 +46,7 @@ namespace BrireTo.SharedLibrary
                         // string, so an entry without a name can still register under "".
                         string commandName;
                         string moduleClassName;
-                        string assembliName;
+                        string assemblyName;
 
                         if (!GetAttrValue(command, "name", out commandName))
                         {
@@ -58,7 +58,7 @@ namespace BrireTo.SharedLibrary
                             Logs.WriteError("Неверный формат конфигурационного файла. В команде отсутствует атрибут \"moduleClassName\"");
                         }
 
-                        if (!GetAttrValue(command, "assemblyName", out assembliName))
+                        if (!GetAttrValue(command, "assemblyName", out assemblyName))
                         {
                             Logs.WriteError("Неверный формат конфигурационного файла. В команде отсутствует атрибут \"assemblyName\"");
                         }
@@ -68,7 +68,7 @@ namespace BrireTo.SharedLibrary
                         {
                             // A module class already created is reused, so several commands can
                             // share one instance and its state.
-                            IModule.IModule module = GetModuleFromLoadedModules(moduleClassName) ?? LoadNewModule(assembliName, moduleClassName);
+                            IModule.IModule module = GetModuleFromLoadedModules(moduleClassName) ?? LoadNewModule(assemblyName, moduleClassName);
 
                             if (module != null)
                             {

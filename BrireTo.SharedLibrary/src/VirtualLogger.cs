@@ -74,9 +74,9 @@ namespace BrireTo.SharedLibrary
 
             if (warnings.Count > 0)
             {
-                foreach (string err in warnings)
+                foreach (string warning in warnings)
                 {
-                    result += "<Warning><![CDATA[" + err.Replace("]]>", "]]]]><![CDATA[>") + "]]></Warning>";
+                    result += "<Warning><![CDATA[" + warning.Replace("]]>", "]]]]><![CDATA[>") + "]]></Warning>";
                 }
 
                 warnings.Clear();
