@@ -16,8 +16,7 @@ namespace BrireTo.SharedLibrary
                 return null; 
 
             Type type = asm.GetType(classname);
-            AbstractTypeObject obj = CreateObject<AbstractTypeObject>(type);
-            return obj;
+            return CreateObject<AbstractTypeObject>(type);
         }
 
         /// <summary>
@@ -29,8 +28,7 @@ namespace BrireTo.SharedLibrary
                 return null;
             
             Type type = asm.GetType(classname);
-            AbstractTypeObject obj = CreateObject<AbstractTypeObject>(type, ctorParams);
-            return obj;
+            return CreateObject<AbstractTypeObject>(type, ctorParams);
         }
 
         /// <summary>
@@ -53,8 +51,7 @@ namespace BrireTo.SharedLibrary
                 ParameterInfo[] paramsInfo = ctors[i].GetParameters();
                 if (paramsInfo.Length == 0)
                 {
-                    object newObj = ctors[i].Invoke(new object[] { });
-                    return (TypeObject)newObj;
+                    return (TypeObject)ctors[i].Invoke(new object[] { });
                 }
             }
 
@@ -75,8 +72,7 @@ namespace BrireTo.SharedLibrary
                 // parameter types; a type mismatch surfaces as an exception from Invoke.
                 if (paramsInfo.Length == ctorParams.Length)
                 {
-                    object newObj = ctors[i].Invoke(ctorParams);
-                    return (TypeObject)newObj;
+                    return (TypeObject)ctors[i].Invoke(ctorParams);
                 }
             }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using BrireTo.SharedLibrary;
 using System.Xml.XPath;
 using System.Xml.Linq;
 using System.Linq;

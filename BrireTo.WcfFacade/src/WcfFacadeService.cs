@@ -11,19 +11,18 @@ namespace BrireTo.WcfFacade {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public class WcfFacadeService : IWcfFacadeService {
 
-        private readonly BrireTo.SharedLibrary.Sys sys;
+        private readonly Sys sys;
 
         public WcfFacadeService() {
             Config conf = new Config();
 
             try
-
             {
-                sys = new BrireTo.SharedLibrary.Sys(conf);
+                sys = new Sys(conf);
             }
             catch (Exception ex)
             {
-                BrireTo.SharedLibrary.Logs.WriteError(ex);
+                Logs.WriteError(ex);
                 throw;
             }
         }
@@ -35,13 +34,12 @@ namespace BrireTo.WcfFacade {
             string result = string.Empty;
 
             try
-
             {
                 result = sys.ExecuteCommand(commandName, args);
             }
             catch (Exception ex)
             {
-                BrireTo.SharedLibrary.Logs.WriteError(ex);
+                Logs.WriteError(ex);
             }
 
             return result;
